@@ -1,0 +1,11 @@
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>
+    /// Numbering starts at 1, so default(LeaderboardStart) is 0, which matches no named member.
+    /// </summary>
+    public enum LeaderboardStart
+    {
+        TopScores = 1,
+        PlayerCentered = 2
+    }
+}

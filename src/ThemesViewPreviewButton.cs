@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class ThemesViewPreviewButton : PreviewButtonListener
+{
+	/// <summary>
+	/// Leaving preview restores the previous theme and returns to the themes menu.
+	/// </summary>
+	protected override void OnScreenInvisibleAfterPreview ()
+	{
+		Debug.Log("Preview Theme");
+		UI.Instance.PlayAnimation ("Themes");
+		ThemesListController.instance.OnPreviewTheme (startPreview);
+	}
+
+	protected override void OnScreenInvisibleBeforePreview ()
+	{
+		ThemesListController.instance.OnPreviewTheme(startPreview);
+	}
+}
