@@ -63,7 +63,6 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         ballsViewAnimator.EventOnAnimationEnd += OnEndAnimation;
         ballInfoAnimator.EventOnEndUnlockAnimation += OnEndBallUnlockAnimation;
         Singleton<UI>.Instance.EventOnCloseBallsView += OnCloseView;
-        AppodealAds.Unity.Api.Appodeal.setRewardedVideoCallbacks(this);
     }
 
     /// <summary>
@@ -94,6 +93,7 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         QualitySettings.SetQualityLevel(1);
         inputIsLocked = false;
         inView = true;
+        AppodealAds.Unity.Api.Appodeal.setRewardedVideoCallbacks(this);
         // On first open, the ball at index 0 is shown. Later openings keep the last viewed ball,
         // whose buttons were set when it was chosen.
         if (ballsViewAnimator.ActiveBall == null)

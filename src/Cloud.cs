@@ -64,7 +64,7 @@ public class Cloud : MonoBehaviour
                         if (cloudBestScore > localBestScore)
                         {
                             UI.bestScore = cloudBestScore;
-                            PlayerPrefs.SetInt("BEST SCORE", cloudBestScore);
+                            PlayerPrefs.SetInt("BestScore", cloudBestScore);
                         }
                         // If game best score bigger than cloud best score then reports the game best score to the cloud
                         else if (localBestScore > cloudBestScore)

@@ -64,9 +64,7 @@ public class ThemesListController : MonoBehaviour
 
 	public void UpdateButtons(int theme, int price){
 		themeIsBought = ThemesController.ThemeIsBought(theme);
-		// This default of 0 differs from the default of 2 in ThemesController.ActiveTheme when no
-		// theme has been saved yet.
-		bool themeIsActive = theme == PlayerPrefs.GetInt(ThemesController.ACTIVE_THEME,0);
+		bool themeIsActive = theme == PlayerPrefs.GetInt(ThemesController.ACTIVE_THEME,2);
 		previewBtn.interactable = !themeIsActive;
 		buySetBtn.interactable = !themeIsActive;
 	}
