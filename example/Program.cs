@@ -104,7 +104,7 @@ public class Host
     }
 
     static readonly Dictionary<string, string> Screens = new Dictionary<string, string> {
-        { UI.MENU_IN, "menu" }, { UI.EXIT, "menu, Escape again to quit" }, { UI.HUD_IN, "game" }, { UI.GAME_OVER, "game over" },
+        { UI.MENU_IN, "menu" }, { UI.EXIT, "Escape again to quit" }, { UI.HUD_IN, "game" }, { UI.GAME_OVER, "game over" },
         { UI.BALLS, "shop" }, { UI.THEMES, "themes" }, { UI.EMPTY_SCREEN, "preview" } };
 }
 
