@@ -75,7 +75,6 @@ namespace UnityEngine
 
     public enum DepthTextureMode
     {
-        None,
         Depth
     }
 

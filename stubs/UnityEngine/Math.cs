@@ -50,8 +50,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return a + (b - a) * t;
         }
-
-        public override string ToString() { return string.Format("({0:0.00}, {1:0.00}, {2:0.00})", x, y, z); }
     }
 
     public struct Quaternion
@@ -127,8 +125,6 @@ namespace UnityEngine
         }
 
         static byte Byte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-
-        public override string ToString() { return ((Color32)this).ToString(); }
     }
 
     public struct Color32
@@ -144,8 +140,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
         }
-
-        public override string ToString() { return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", r, g, b, a); }
     }
 
     public static class Mathf

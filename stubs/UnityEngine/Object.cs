@@ -217,9 +217,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return local; } set { local = value; } }
 
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+        public Transform parent { get { return parentTransform; } }
 
         // A child's world position follows its parent's position and rotation.
         public Vector3 position
