@@ -58,9 +58,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int level;
-
-        public static void SetQualityLevel(int index) { level = index; }
+        public static void SetQualityLevel(int index) { }
     }
 
     public static class Debug
