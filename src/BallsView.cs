@@ -95,12 +95,12 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         inView = true;
         AppodealAds.Unity.Api.Appodeal.setRewardedVideoCallbacks(this);
         // On first open, the ball at index 0 is shown. Later openings keep the last viewed ball,
-        // whose buttons were set when it was chosen.
+        // whose buttons are set again, since the cash may have changed in between.
         if (ballsViewAnimator.ActiveBall == null)
         {
             ballsViewAnimator.ActiveBall = Singleton<ItemHolder>.Instance.Get(0);
-            UpdateButtonsAndText(ballsViewAnimator.ActiveBall);
         }
+        UpdateButtonsAndText(ballsViewAnimator.ActiveBall);
         ballInfoAnimator.UpdateUI(ballsViewAnimator.ActiveBall, true);
         ballsViewAnimator.ActiveBall.PrepareToView();
     }

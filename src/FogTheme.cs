@@ -35,11 +35,13 @@ public class FogTheme : GameTheme
 
 	public override void Set (bool value)
 	{
-		// On first use the new background is created already active, so the enable branch runs
-		// only on later calls.
+		// On first use the new background is created active with fog on, so active is made to say
+		// so, and the branch below hides them when the theme is not to be shown.
 		if (!Initialized) {
 			Initialize ();			
-		} else if(active!=value) {
+			active = true;
+		}
+		if(active!=value) {
 			background.gameObject.SetActive (value);
 			starsParticles.gameObject.SetActive (value);
 			Gameplay.Instance.Fog.enabled = value;

@@ -56,14 +56,15 @@ public abstract class GameTheme : ScriptableObject
 
 	/// <summary>
 	/// Detaches the root and moves it back to where it was created, then reapplies the colours.
+	/// A theme whose root is not created yet has nothing to reset.
 	/// </summary>
 	public virtual void Reset ()
 	{
 		if (Root != null) {
 			Root.SetParent (null);
 			Root.position = startPosition;
+			Upd ();
 		}
-		Upd ();
 	}
 
 	public int Price{get{ return price;}}

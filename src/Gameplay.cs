@@ -457,7 +457,7 @@ public class Gameplay : Singleton <Gameplay> {
                 // A cube below the track lets the ball fall onto it before being destroyed.
                 // Otherwise the ball is destroyed at once.
                 if (cubes[checkMatchCube].Position.y < 0) {
-                    ball.SimulatePhysicMoving (Vector3.right * (Ball.speed + acceleration));
+                    ball.SimulatePhysicMoving (Vector3.right * Ball.speed);
                     ball.SimulateDestroyInPoint (cubes[checkMatchCube].Position.y + ballCubeOffset + 0.05f, OnBallDestroyed);
                 } else {
                     OnBallDestroyed ();

@@ -10,7 +10,7 @@ public class ItemHolder : Singleton<ItemHolder> {
     private bool isInitialized;
 
     public int Length {
-        get { return pools.Length; }
+        get { return prefabs.Length; }
     }
 
     /// <summary>

@@ -36,6 +36,8 @@ public class WaterTheme : GameTheme
 	{
 		if (!Initialized) {
 			Initialize ();			
+			// The new water is created active.
+			active = true;
 		}
 		if (active!=value) {
 			water.transform.transform.gameObject.SetActive (value);

@@ -152,6 +152,25 @@ public class JobTests
     }
 
     [Fact]
+    public void CashEarnedInARoundMakesTheLastViewedBallBuyableWhenTheShopReopens()
+    {
+        Host host = Play.Start(GameMode.HORIZONTAL, () => PlayerPrefs.SetInt("Cash", 9));
+        NoVideo();
+        host.Run("balls");
+        Assert.Contains("shop: Ball Gold  price 10  videos 0/50  [BUY] off", host.Run("forward"));
+        host.Run("key Escape");
+        host.Run("play");
+        for (int i = 0; i < 3; i++)
+            Play.Perfect(host);
+        Play.Until(host, () => host.scene.cash.text == "10");
+        Play.Miss(host);
+        Play.Until(host, () => host.Screen().Contains("[game over]"));
+        host.Run("home");
+
+        Assert.Contains("shop: Ball Gold  price 10  videos 0/50  [BUY]  preview on", host.Run("balls"));
+    }
+
+    [Fact]
     public void WatchedVideosUnlockABallAtItsAdPrice()
     {
         Host host = Play.Start();

@@ -121,6 +121,11 @@ public class RuleTests
         Host host = Play.Start();
         GameTheme[] themes = host.scene.themes;
         GameObject water = Play.Field<Drawable>(themes[2], "water").gameObject;
+        // The fog theme's background isn't made yet: a reset leaves it so, and hiding it makes it hidden.
+        themes[1].Reset();
+        themes[1].Active = false;
+        Assert.False(Play.Field<Drawable>(themes[1], "background").gameObject.activeInHierarchy);
+        Assert.False(host.scene.gameplay.Fog.enabled);
 
         ThemesController.instance.ChangeTheme(1);
         Assert.Same(themes[1], ThemesController.instance.ActiveTheme);
