@@ -209,7 +209,7 @@ public class Ball : MonoBehaviour
 
 		StopTrailEmission();
 
-		Singleton<AudioManager>.Instance.OnBallDestroy();
+		AudioManager.Instance.OnBallDestroy();
 	}
 
 	public void SimulateDestroyInPoint(float point, System.Action onBallDestroy)

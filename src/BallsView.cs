@@ -62,7 +62,7 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
     {
         ballsViewAnimator.EventOnAnimationEnd += OnEndAnimation;
         ballInfoAnimator.EventOnEndUnlockAnimation += OnEndBallUnlockAnimation;
-        Singleton<UI>.Instance.EventOnCloseBallsView += OnCloseView;
+        UI.Instance.EventOnCloseBallsView += OnCloseView;
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         inputIsLocked = false;
         if (ball != null)
         {
-            Singleton<ItemHolder>.Instance.Put(ball);
+            ItemHolder.Instance.Put(ball);
         }
     }
 
@@ -98,7 +98,7 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         // whose buttons are set again, since the cash may have changed in between.
         if (ballsViewAnimator.ActiveBall == null)
         {
-            ballsViewAnimator.ActiveBall = Singleton<ItemHolder>.Instance.Get(0);
+            ballsViewAnimator.ActiveBall = ItemHolder.Instance.Get(0);
         }
         UpdateButtonsAndText(ballsViewAnimator.ActiveBall);
         ballInfoAnimator.UpdateUI(ballsViewAnimator.ActiveBall, true);
@@ -132,13 +132,13 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         Ball ball = ballsViewAnimator.ActiveBall;
         // Wraps backward: index 0 goes to Length - 1. For example, with 5 balls, index 3 goes to 2
         // and index 0 goes to 4.
-        ChangeBall(ball.index == 0 ? Singleton<ItemHolder>.Instance.Length - 1 : (ball.index - 1) % Singleton<ItemHolder>.Instance.Length, true);
+        ChangeBall(ball.index == 0 ? ItemHolder.Instance.Length - 1 : (ball.index - 1) % ItemHolder.Instance.Length, true);
     }
 
     public void OnForwardButton()
     {
         // Wraps forward: with 5 balls, index 4 goes to 0.
-        ChangeBall((ballsViewAnimator.ActiveBall.index + 1) % Singleton<ItemHolder>.Instance.Length, false);
+        ChangeBall((ballsViewAnimator.ActiveBall.index + 1) % ItemHolder.Instance.Length, false);
     }
 
     private void ChangeBall(int index, bool fromLeft)
@@ -146,9 +146,9 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         // Ignored while a swap or unlock is running. OnEndAnimation clears the lock.
         if (!inputIsLocked)
         {
-            Singleton<AudioManager>.Instance.Play(ballSwipe);
+            AudioManager.Instance.Play(ballSwipe);
             inputIsLocked = true;
-            Ball b = Singleton<ItemHolder>.Instance.Get(index);
+            Ball b = ItemHolder.Instance.Get(index);
             b.PrepareToView();
             if (fromLeft)
             {
@@ -178,7 +178,7 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
             buyButtonText.text = BUY;
             previewButton.interactable = true;
             // Cash buying is enabled only when the current cash covers the price.
-            buyButton.interactable = ball.CashPrice <= Singleton<UI>.Instance.Cash;
+            buyButton.interactable = ball.CashPrice <= UI.Instance.Cash;
         }
         cashPrice.text = UI.digits[ball.CashPrice];
         adPrice.text = UI.digits[ball.AdPrice];
@@ -189,12 +189,12 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
     {
         // The preview uses a ball taken from the holder at the active index, not the displayed
         // instance.
-        Singleton<Gameplay>.Instance.StartBallPreview(Singleton<ItemHolder>.Instance.Get(ballsViewAnimator.ActiveBall.index), previewTime);
+        Gameplay.Instance.StartBallPreview(ItemHolder.Instance.Get(ballsViewAnimator.ActiveBall.index), previewTime);
     }
 
     public void OnEndBallPreview()
     {
-        Singleton<ItemHolder>.Instance.Put(Singleton<Gameplay>.Instance.EndBallPreview());
+        ItemHolder.Instance.Put(Gameplay.Instance.EndBallPreview());
     }
 
     public void OnBuyButton()
@@ -210,7 +210,7 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
             else
             {
                 // The ball handed back by ExchangeBalls is returned to the holder.
-                Singleton<ItemHolder>.Instance.Put(Singleton<Gameplay>.Instance.ExchangeBalls(Singleton<ItemHolder>.Instance.Get(ballsViewAnimator.ActiveBall.index)));
+                ItemHolder.Instance.Put(Gameplay.Instance.ExchangeBalls(ItemHolder.Instance.Get(ballsViewAnimator.ActiveBall.index)));
                 GameInfo.ActiveBall = ballsViewAnimator.ActiveBall.index;
                 buyButton.interactable = false;
                 previewButton.interactable = false;
@@ -228,7 +228,7 @@ public class BallsView : MonoBehaviour, AppodealAds.Unity.Common.IRewardedVideoA
         inputIsLocked = true;
         Ball b = ballsViewAnimator.ActiveBall;
         // No cash check is made here; the buy button's interactable state guards it.
-        Singleton<UI>.Instance.Cash -= b.CashPrice;
+        UI.Instance.Cash -= b.CashPrice;
         b.Bought = true;
         if (EventOnBuyBall != null)
         {

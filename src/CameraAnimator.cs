@@ -10,7 +10,7 @@ public class CameraAnimator : MonoBehaviour
     {
         animator = GetComponent<Animator>();
         // The shake is triggered each time Gameplay reports a destroyed ball.
-        Singleton<Gameplay>.Instance.EventOnBallDestroyed += Shake;
+        Gameplay.Instance.EventOnBallDestroyed += Shake;
     }
 
     public void Shake()

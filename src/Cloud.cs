@@ -39,8 +39,8 @@ public class Cloud : MonoBehaviour
 
     private void Start()
     {
-        Singleton<UI>.Instance.EventOnLeaderboardsButtonClick += ShowLeaderboards;
-        Singleton<UI>.Instance.EventOnRateAppButtonClick += OnRateApp;
+        UI.Instance.EventOnLeaderboardsButtonClick += ShowLeaderboards;
+        UI.Instance.EventOnRateAppButtonClick += OnRateApp;
         // Authentication finishes asynchronously, and the leaderboard is read only if it reports
         // success.
         Social.localUser.Authenticate(ReadBestScoreFromLeaderboard);

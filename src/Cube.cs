@@ -264,7 +264,7 @@ public class Cube : MonoBehaviour
                 if (!scalingMaterialAphaLerpingToZero)
                 {
                     scalingMaterialAphaLerpingToZero = true;
-                    Singleton<Gameplay>.Instance.OnCubesScaled();
+                    Gameplay.Instance.OnCubesScaled();
                 }
             }
         }

@@ -371,7 +371,7 @@ public class UI : Singleton<UI> {
 	}
 
 	public void ResetScreen(){
-		Singleton<AudioManager>.Instance.Play (onResetScreen);
+		AudioManager.Instance.Play (onResetScreen);
 		_animator.SetTrigger (RESET);
 	}
 
@@ -380,28 +380,28 @@ public class UI : Singleton<UI> {
 	}
 
 	public void AnimationEventOnBallAppeared(){
-		Singleton<AudioManager>.Instance.Play (onBallAppeared);
+		AudioManager.Instance.Play (onBallAppeared);
 	}
 
 	public void AnimationEventOnTextFell(){
-		Singleton<AudioManager>.Instance.Play (onTextFell);
-		Singleton<AudioManager>.Instance.Play (onButtonsAppear);
+		AudioManager.Instance.Play (onTextFell);
+		AudioManager.Instance.Play (onButtonsAppear);
 	}
 
 	public void AnimationEventOnGameOverSound1(){
 		// Locks input for the game-over sequence. In this class only AnimEventOnUnlockInput or a
 		// ResetScreen(Action) continuation clears it.
 		InputIsLocked = true;
-		Singleton<AudioManager>.Instance.Play (gameOverSound1);
+		AudioManager.Instance.Play (gameOverSound1);
 	}
 
 	public void AnimationEventOnGameOverSound2(){
-		Singleton<AudioManager>.Instance.Play (gameOverSound2);
+		AudioManager.Instance.Play (gameOverSound2);
 	}
 
 	public void AnimaitonEventOnMenuOut(){
 		// Locks input while the menu leaves; only the same two paths clear it.
 		InputIsLocked = true;
-		Singleton<AudioManager>.Instance.Play (onMenuOut);
+		AudioManager.Instance.Play (onMenuOut);
 	}
 }
