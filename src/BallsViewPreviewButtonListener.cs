@@ -17,6 +17,6 @@ public class BallsViewPreviewButtonListener : PreviewButtonListener
     {
         ballsView.OnEndBallPreview();
         // Replays the shop's intro animation on return from preview.
-        UI.Instance.PlayAnimation("Balls");
+        UI.Instance.PlayAnimation(UI.BALLS);
     }
 }

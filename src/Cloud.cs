@@ -59,12 +59,12 @@ public class Cloud : MonoBehaviour
                         // The leaderboard score is a long and is narrowed to int here. When both
                         // scores are equal, nothing is changed or sent.
                         int cloudBestScore = (int)board.localUserScore.value;
-                        int localBestScore = PlayerPrefs.GetInt("BestScore", 0);
+                        int localBestScore = PlayerPrefs.GetInt(UI.PLAYER_BEST_SCORE, 0);
                         // If cloud best score bigger than game best score then sets the game best score as cloud best score
                         if (cloudBestScore > localBestScore)
                         {
                             UI.bestScore = cloudBestScore;
-                            PlayerPrefs.SetInt("BestScore", cloudBestScore);
+                            PlayerPrefs.SetInt(UI.PLAYER_BEST_SCORE, cloudBestScore);
                         }
                         // If game best score bigger than cloud best score then reports the game best score to the cloud
                         else if (localBestScore > cloudBestScore)

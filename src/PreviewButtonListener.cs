@@ -10,11 +10,11 @@ public abstract class PreviewButtonListener : MonoBehaviour
 	protected virtual void OnScreenInvisible(){
 		startPreview = !startPreview;
 		if (startPreview) {
-			UI.Instance.PlayAnimation ("Empty");
-			UI.Instance.PlayAnimation ("BackgroundOFF");
+			UI.Instance.PlayAnimation (UI.EMPTY_SCREEN);
+			UI.Instance.PlayAnimation (UI.BACKGROUND_OFF);
 			OnScreenInvisibleBeforePreview();
 		} else {
-			UI.Instance.PlayAnimation ("BackgroundOn");
+			UI.Instance.PlayAnimation (UI.BACKGROUND_ON);
 			UI.Instance.CloseView ();
 			OnScreenInvisibleAfterPreview();
 		}

@@ -8,7 +8,7 @@ public class ThemesViewPreviewButton : PreviewButtonListener
 	protected override void OnScreenInvisibleAfterPreview ()
 	{
 		Debug.Log("Preview Theme");
-		UI.Instance.PlayAnimation ("Themes");
+		UI.Instance.PlayAnimation (UI.THEMES);
 		ThemesListController.instance.OnPreviewTheme (startPreview);
 	}
 
