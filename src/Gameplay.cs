@@ -905,8 +905,7 @@ public static class AdditionalFunctions {
     /// </summary>
     public static int Mod (this int k, int n) {
         int remain = k % n;
-        k = remain;
-        return remain < 0 ? k + n : k;
+        return remain < 0 ? remain + n : remain;
     }
 }
 #endregion

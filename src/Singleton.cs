@@ -20,7 +20,7 @@ public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
 		// Instance may find this object itself through the scene search; that is why the duplicate
 		// check compares with this.
 		if (Instance == null) {
-			instance = ((T)this);
+			instance = (T)this;
 		} else if (instance != this) {
 			Destroy (gameObject);
 		}

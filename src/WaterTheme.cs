@@ -40,7 +40,7 @@ public class WaterTheme : GameTheme
 			active = true;
 		}
 		if (active!=value) {
-			water.transform.transform.gameObject.SetActive (value);
+			water.gameObject.SetActive (value);
 		}
 	}
 
