@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on, and the three mends.
+/// The rules that the game's features rest on.
 /// </summary>
 public class RuleTests
 {

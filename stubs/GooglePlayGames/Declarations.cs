@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin: the types that the first commit's files in
+// Stand-in for the Google Play Games plugin: the types that the plugin's files in
 // src/GooglePlayGames/ and src/Com/ name but nothing calls, as bare declarations.
 namespace GooglePlayGames
 {

@@ -5,9 +5,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, from the start of the scene, through the commands that the example takes.
+/// One test for each thing the game does, from the start of the scene, through the commands that
+/// the example takes.
 /// </summary>
-public class JobTests
+public class FeatureTests
 {
     static void NoVideo() { Appodeal.initialize(Ad.AppKey, 0); }
 
